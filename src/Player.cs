@@ -97,9 +97,9 @@ public class Player : MonoBehaviour
 		Color bgColor = Camera.main.backgroundColor;
 		while (progress < 1)
 		{
-			Camera.main.backgroundColor = Color.Lerp(bgColor, newColor, progress);
 			// At 2.5 per second the blend takes about 0.4 seconds.
 			progress += 2.5f * Time.deltaTime;
+			Camera.main.backgroundColor = Color.Lerp(bgColor, newColor, progress);
 			yield return new WaitForSeconds(Time.deltaTime);
 		}
 	}
