@@ -73,7 +73,7 @@ public class BouncingMesh : MonoBehaviour {
 	/// offsets only build up for recoveryTime seconds at a time.
 	/// </summary>
 	IEnumerator Reshape() {
-		transform.rotation = new Quaternion(0, 0, 0, 0);
+		transform.rotation = Quaternion.identity;
 		
 		yield return new WaitForSeconds(recoveryTime);
 		
