@@ -22,19 +22,18 @@ namespace UnityEngine
 			frames = 0;
 		}
 
-		// Start, once, and Update on each script, then the routines due; what was destroyed goes last.
+		// Start on each new script, then Update on each, then the routines due; what was destroyed goes last.
 		public static void Frame()
 		{
 			Time.time = ++frames * Time.deltaTime;
-			foreach (var b in scene.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray())
+			var all = scene.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
+			foreach (var b in all.Where(b => !b.begun))
 			{
-				if (!b.begun)
-				{
-					b.begun = true;
-					b.Call("Start");
-				}
-				b.Call("Update");
+				b.begun = true;
+				b.Call("Start");
 			}
+			foreach (var b in all)
+				b.Call("Update");
 			// The margin absorbs float rounding.
 			foreach (var r in routines.ToArray())
 				if (routines.Contains(r) && Time.time + 1e-4f >= r.due)
